@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Bullet skin shop sheet. TableMgr keys its rows by Id, which must be unique.
+/// </summary>
+public class BulletSkin : ScriptableObject {
+	public List<Sheet> sheets = new List<Sheet> ();
+
+	[System.Serializable]
+	public class Sheet {
+		public string name = string.Empty;
+		public List<Param> list = new List<Param>();
+	}
+
+	[System.Serializable]
+	public class Param {
+		public int Id;
+		public string Name;
+		public int Price;
+		public string SkinPath;
+	}
+}

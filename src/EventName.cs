@@ -1,0 +1,19 @@
+public enum EventName
+{
+    //Global
+    UpdateCoin = 10001,
+    GameDistance,
+    GameShootUpdate,
+    GameScore,
+    GameLife,
+    GameSpeedPress,
+    UpdatePlayerSkin,
+    UpdateBulletSkin,
+    MusicUpdate,
+    AdMoiveEnd,
+    AdClose,  
+    AdClick,
+    AdImpressed,
+    AdRequestCallBack,
+    BuySubscriptionSucess
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Base type for the table classes. It holds no fields.
+/// </summary>
+public class TableBase {
+
+    public TableBase()
+    {
+
+    }
+}
