@@ -431,6 +431,7 @@ public class GameDataMgr
         {
             bulletSkinId = value;
             Singleton.Instance.m_PlayerPrefsMgr.SetPrefs(PrefsKey.BulletSkin,bulletSkinId);
+            Singleton.Instance.m_EventMgr.DisEvent(EventName.UpdateBulletSkin,null);
         }
     }
 

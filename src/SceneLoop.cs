@@ -28,10 +28,10 @@ public class SceneLoop : MonoBehaviour
             return;
         }
         
-        if (Singleton.Instance.m_GameMgr.m_GameState == GameState.Start)
+        if (Singleton.Instance.m_GameMgr.m_GameState == GameState.Begin)
         {
-            // A fixed speed of 5 is used while the state is Start; during play the speed follows
-            // the enemy speed.
+            // A fixed speed of 5 is used while the state is Begin, on the menu; during play the
+            // speed follows the enemy speed.
             speed = 5;
         }else if (Singleton.Instance.m_GameMgr.m_GameState == GameState.Gaming)
         {

@@ -157,6 +157,11 @@ public class Singleton : MonoBehaviour
         if (!m_GameDataMgr.m_IsNoAds) {
 			InvokeRepeating ("InitBaner", 1.0f, 20.0f);
 		}
+        if (!m_GameDataMgr.m_IsNoAds && !m_GameDataMgr.m_IsNoAdsGuide)
+        {
+            m_GameDataMgr.m_IsNoAdsGuide = true;
+            m_UIMgr.Show(ViewName.NoAdsPage1, new NoAdsGuide1View());
+        }
         if (m_GameDataMgr.m_IsNoAds && !m_GameDataMgr.IsGetNoAdsReward())
         {
             m_GameDataMgr.m_Coin = m_GameDataMgr.m_Coin + 20000;
