@@ -690,7 +690,7 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static string identifier { get { return "com.example.blockshooter"; } }
+        public static string identifier { get { return "com.example.game"; } }
 
         public static string persistentDataPath
         {

@@ -78,24 +78,23 @@ namespace UnityEngine
             s_Touching = new HashSet<(int, int)>();
         }
 
-        private static bool Overlap(Collider a, Collider b)
-        {
-            a.Bounds(out Vector3 amin, out Vector3 amax);
-            b.Bounds(out Vector3 bmin, out Vector3 bmax);
-            return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
-        }
-
         /// <summary>Each pair that begins to overlap sends OnTriggerEnter(other) to each collider's own GameObject.</summary>
         internal static void Step()
         {
             Collider[] live = Scene.s_Colliders.Where(c => c.Live).ToArray();
+            var min = new Vector3[live.Length];
+            var max = new Vector3[live.Length];
+            for (int i = 0; i < live.Length; i++)
+            {
+                live[i].Bounds(out min[i], out max[i]);
+            }
             var touching = new HashSet<(int, int)>();
             var entering = new List<(Collider, Collider)>();
             for (int i = 0; i < live.Length; i++)
             {
                 for (int j = i + 1; j < live.Length; j++)
                 {
-                    if (Overlap(live[i], live[j]))
+                    if (min[i].x < max[j].x && min[j].x < max[i].x && min[i].y < max[j].y && min[j].y < max[i].y && min[i].z < max[j].z && min[j].z < max[i].z)
                     {
                         var key = (Math.Min(live[i].m_Id, live[j].m_Id), Math.Max(live[i].m_Id, live[j].m_Id));
                         touching.Add(key);
