@@ -525,9 +525,8 @@ namespace UnityEngine
             return !mb.IsGone && mb.m_Awoken && mb.enabled && mb.gameObject.activeInHierarchy;
         }
 
-        internal static void Update()
+        internal static void Update(MonoBehaviour[] behaviours)
         {
-            MonoBehaviour[] behaviours = s_Behaviours.ToArray();
             foreach (MonoBehaviour mb in behaviours)
             {
                 if (Live(mb) && !mb.m_Started)

@@ -214,6 +214,8 @@ namespace UnityEngine
         /// <summary>One frame: queued messages, the command's UI action, then the scene's lifecycle.</summary>
         private static void Frame(Action ui)
         {
+            // What the messages and the command create gets its first Update next frame.
+            MonoBehaviour[] present = Scene.s_Behaviours.ToArray();
             List<Action> due = s_NextFrame;
             s_NextFrame = new List<Action>();
             foreach (Action action in due)
@@ -224,7 +226,7 @@ namespace UnityEngine
             {
                 Scene.Guard(ui);
             }
-            Scene.Update();
+            Scene.Update(present);
             Time.time += Time.deltaTime;
             Input.EndFrame();
         }
