@@ -17,6 +17,9 @@ public class ResultView : ViewBase
     public override void Init()
     {
         base.Init();
+        // The game counter is incremented here, so ResultUI's every-12th and every-3rd checks
+        // count this run.
+        Singleton.Instance.m_GameDataMgr.m_GameTimes++;
         m_ResultUI = Gutil.InstanceGameObject("UI/ResultUI", Singleton.Instance.m_UIMgr.GetCanvas().gameObject).AddComponent<ResultUI>();
         m_ResultUI.Init(this);
         lbl_Score = Gutil.FindChirdInParent("lbl_Score", m_ResultUI.transform).GetComponent<Text>();
@@ -24,9 +27,6 @@ public class ResultView : ViewBase
 
         lbl_Distance = Gutil.FindChirdInParent("lbl_Distance", m_ResultUI.transform).GetComponent<Text>();
         m_NewDistance = Gutil.FindChirdInParent("NewDistance", m_ResultUI.transform);
-        // The game counter is incremented here, so ResultUI's every-12th and every-3rd checks
-        // count this run.
-        Singleton.Instance.m_GameDataMgr.m_GameTimes++;
         //显示banner
         Singleton.Instance.m_GSdk.ChangeSiteVisibility("Banner", 1);
 
