@@ -159,7 +159,7 @@ public class EnemyControl : MonoBehaviour
         {
             doorType = 18;
         }
-        GameObject obstacle = Gutil.InstanceGameObject("Enemy/ObstacleEnemy"+doorType, enemyDoor);
+        GameObject obstacle = Gutil.InstanceGameObject("Enemy/ObstacleEnemy"+doorType, Gutil.FindChirdInParent("EnemyPos", enemyDoor.transform));
         EnemyObstacle enemyObstacle = obstacle.transform.gameObject.AddComponent<EnemyObstacle>();
         listEnemyObstacle.Add(enemyObstacle);
 
