@@ -10,12 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SerializeField : Attribute
-    {
-    }
-
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Object
     {
@@ -50,16 +45,6 @@ namespace UnityEngine
             return !IsNull(o);
         }
 
-        public override bool Equals(object other)
-        {
-            return other is Object o ? this == o : other == null && IsNull(this);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         public override string ToString()
         {
             return name;
@@ -84,16 +69,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
-            GameObject copy = Scene.Clone(source, parent);
-            copy.name = source.name + "(Clone)";
+            GameObject copy = Scene.Clone((GameObject)(Object)original, parent);
+            copy.name = original.name + "(Clone)";
             if (copy.activeInHierarchy)
             {
                 Scene.AwakeTree(copy);
-            }
-            if (original is Component oc)
-            {
-                return (T)(Object)copy.m_Components[source.m_Components.IndexOf(oc)];
             }
             return (T)(Object)copy;
         }
@@ -222,8 +202,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
-        public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public override string name { get { return m_GameObject.name; } }
+        public string tag { get { return m_GameObject.tag; } }
 
         internal override bool IsGone { get { return m_Destroyed || m_GameObject == null || m_GameObject.m_Destroyed; } }
 
@@ -367,14 +347,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            if (relativeTo == Space.World)
-            {
-                position += translation;
-            }
-            else
-            {
-                localPosition += localRotation * translation;
-            }
+            position += translation;
         }
 
         public void Rotate(Vector3 eulers)
@@ -662,7 +635,7 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     bool shared = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft);
-                    if (shared && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (shared && f.IsPublic)
                     {
                         yield return f;
                     }
@@ -1013,7 +986,6 @@ namespace UnityEngine
         public Material material
         {
             get { return m_Material ?? (m_Material = new Material()); }
-            set { m_Material = value; }
         }
     }
 

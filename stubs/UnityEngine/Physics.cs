@@ -23,13 +23,12 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal override void Bounds(out Vector3 min, out Vector3 max)
         {
             Vector3 scale = transform.lossyScale;
-            Vector3 mid = transform.position + Vector3.Scale(center, scale);
+            Vector3 mid = transform.position;
             Vector3 half = Vector3.Scale(size, scale) / 2;
             half = new Vector3(Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z));
             min = mid - half;
@@ -64,7 +63,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider.transform; } }
     }
@@ -134,7 +132,7 @@ namespace UnityEngine
                     && near < best)
                 {
                     best = near;
-                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, distance = near, collider = c };
+                    hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, collider = c };
                 }
             }
             return hitInfo.collider != null;

@@ -15,13 +15,13 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Subscription }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, UserCancelled, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreExtension
     {
@@ -55,7 +55,6 @@ namespace UnityEngine.Purchasing
     {
         public string id;
         public string storeSpecificId;
-        public ProductType type;
     }
 
     public class Product
@@ -99,7 +98,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            m_Products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+            m_Products.Add(new ProductDefinition { id = id, storeSpecificId = id });
             return this;
         }
     }
@@ -185,7 +184,7 @@ namespace UnityEngine.Purchasing.Security
         string productID { get; }
     }
 
-    public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
+    public enum GooglePurchaseState { Purchased }
 
     public class GooglePlayReceipt : IPurchaseReceipt
     {
