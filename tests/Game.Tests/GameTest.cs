@@ -17,8 +17,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_Folder);
-        PlayerLoop.Reset();
-        typeof(TableMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Reset();
         // The no-ads guide shows once, at the first start; tests of other screens begin past it.
         PlayerPrefs.SetInt(PrefsKey.IsNoAdsGuide.ToString(), 1);
     }
@@ -29,6 +28,13 @@ public abstract class GameTest : IDisposable
         {
             Directory.Delete(m_Folder, true);
         }
+    }
+
+    /// <summary>The stand-in set back and TableMgr's instance cleared, as a new process has them.</summary>
+    protected static void Reset()
+    {
+        PlayerLoop.Reset();
+        typeof(TableMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     protected static void Pref(PrefsKey key, int value)
@@ -71,9 +77,13 @@ public abstract class GameTest : IDisposable
     /// <summary>A restart: the process ends and starts again with the saved prefs.</summary>
     protected static string Restart(params string[] commands)
     {
-        PlayerLoop.Reset();
-        typeof(TableMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Reset();
         return Start(commands);
+    }
+
+    protected static bool Open(string name)
+    {
+        return GameObject.Find(name + "(Clone)") != null;
     }
 
     protected static T Find<T>(string name) where T : Component

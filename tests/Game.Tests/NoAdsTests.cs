@@ -1,15 +1,9 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
 public class NoAdsTests : GameTest
 {
-    private static bool Open(string name)
-    {
-        return GameObject.Find(name + "(Clone)") != null;
-    }
-
     private static void AssertNotGranted()
     {
         Assert.Equal(0, PlayerPrefs.GetInt("NoAds"));
@@ -87,8 +81,7 @@ public class NoAdsTests : GameTest
         Assert.DoesNotContain("btn_Next", printed);
 
         // The next start, the same day, still owned.
-        PlayerLoop.Reset();
-        typeof(TableMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Reset();
         TestStore.SetOwned("no_ads");
         Start("wait 0.1");
         Assert.Equal(1, PlayerPrefs.GetInt("NoAds"));

@@ -25,11 +25,6 @@ public class ResultTests : GameTest
         Assert.Contains("Sound GameFaild", printed);
     }
 
-    private static bool Open(string name)
-    {
-        return GameObject.Find(name + "(Clone)") != null;
-    }
-
     private static bool HasLine(string shown, string line)
     {
         return shown.Split('\n').Contains(line);
