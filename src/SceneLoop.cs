@@ -8,7 +8,7 @@ public class SceneLoop : MonoBehaviour
 {
     public static SceneLoop Instance;
 
-    public float loopPos = 20;
+    public float loopPos = -20;
     public float speed = 1;
 
     private void Awake()
@@ -39,8 +39,6 @@ public class SceneLoop : MonoBehaviour
         }
         
         transform.localPosition += new Vector3(0,0,-1) * speed *Time.smoothDeltaTime; 
-        // loopPos defaults to 20 and the reset point has z = 0. If the reset z is at or below
-        // loopPos, the scene resets every frame.
         if (transform.localPosition.z <= loopPos)
         {
             transform.localPosition = new Vector3(0,2.7f,0);

@@ -136,6 +136,13 @@ namespace com.cocoa.ad.game
             return false;
         }
 
+        /// <summary>Loads a fresh ad for the site, as adAvailable does when none is loaded.</summary>
+        public void adRequest(string adSite, long adReqTime)
+        {
+            m_Loaded.Remove(adSite);
+            adAvailable(adSite, adReqTime);
+        }
+
         public void displayAd(string adSite, long adReqTime)
         {
             if (!m_Loaded.Remove(adSite))

@@ -21,6 +21,19 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void TheSceneryScrollsAlongMinusZOnTheMenuAndSnapsBackPastLoopPos()
+    {
+        Start("wait 1");
+        float first = GameObject.Find("Scene").transform.localPosition.z;
+        Run("wait 1");
+        float second = GameObject.Find("Scene").transform.localPosition.z;
+        Assert.InRange(first, -6, -4);
+        Assert.InRange(second, -11, -9);
+        Run("wait 2.5");
+        Assert.InRange(GameObject.Find("Scene").transform.localPosition.z, -4, -1);
+    }
+
+    [Fact]
     public void AListenerRemovingItselfDoesNotStopTheOthers()
     {
         var events = new EventMgr();
