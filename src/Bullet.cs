@@ -45,7 +45,7 @@ public class Bullet : MonoBehaviour
     public void OnUpdate()
     {
 
-        this.transform.Translate(Singleton.Instance.m_GameMgr.m_SmoothTime * new Vector3(0, 0, 1) * Singleton.Instance.m_GameMgr.m_BulletSpeed, Space.World);
+        this.transform.Translate(Singleton.Instance.m_GameMgr.m_SmoothTime * new Vector3(0, 0, 1) * Singleton.Instance.m_GameMgr.m_BulletSpeed, Space.Self);
         smoothTime = Singleton.Instance.m_GameMgr.m_SmoothTime;
         // Uses local z, so the cut-off is measured in the BulletControl's space.
         if (this.transform.localPosition.z > 30)

@@ -83,9 +83,9 @@ public class BulletControl : MonoBehaviour
             Destroy(m_Laser);
         }
 
-        // Bullet.OnUpdate can call RemoveBullet, which removes from listBullet while this loop
-        // runs by index.
-        for (int index = 0; index < listBullet.Count; index++)
+        // Bullet.OnUpdate can call RemoveBullet, which removes from listBullet; the loop runs
+        // backwards so that no bullet is skipped.
+        for (int index = listBullet.Count - 1; index >= 0; index--)
         {
             listBullet[index].OnUpdate();
         }

@@ -23,8 +23,9 @@ public class CameraRenderTex : MonoBehaviour
 
     private void OnDestroy()
     {
-        // The camera is detached from the texture before the reference is dropped.
+        // The camera is detached from the texture before the texture is destroyed.
         m_Camera.targetTexture = null;
+        Destroy(m_Render);
         m_Render = null;
     }
 

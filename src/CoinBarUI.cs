@@ -100,8 +100,8 @@ public class CoinBarUI : MonoBehaviour
         AdsitData texture = JsonUtility.FromJson<AdsitData>(data);
         if (texture != null && texture.adSite == "EarnEnergy")
         {
-            // m_Coin is not changed here. Update counts the label up and writes haveCoin at the
-            // end, replacing any coin change made in the meantime.
+            // m_Coin is not changed here. Update counts the label up and adds the reward at the
+            // end, keeping any coin change made in the meantime.
             curCoin = Singleton.Instance.m_GameDataMgr.m_Coin;
             // 1,000 coins becomes 1,200. The int cast truncates, so 7 coins becomes 8 (from 8.4).
             haveCoin = (int)(1.2f * Singleton.Instance.m_GameDataMgr.m_Coin);
@@ -144,7 +144,7 @@ public class CoinBarUI : MonoBehaviour
             }
             else
             {
-                Singleton.Instance.m_GameDataMgr.m_Coin = haveCoin;
+                Singleton.Instance.m_GameDataMgr.m_Coin += haveCoin - curCoin;
                 isCoinAni = false;
             }
         }

@@ -73,12 +73,12 @@ public class EnemyControl : MonoBehaviour
             listEnemy[i].OnUpdate();
         }
 
-        for (int i = 0; i < listEnemyObj.Count; i++)
+        for (int i = listEnemyObj.Count - 1; i >= 0; i--)
         {
             listEnemyObj[i].transform.localPosition += new Vector3(0, 0, -1) * Time.smoothDeltaTime * Singleton.Instance.m_GameMgr.m_EnemySpeed;
 
-            // A door is recycled 15 units behind the player; the loop then skips the next entry
-            // because the list shrank.
+            // A door is recycled 15 units behind the player; the loop runs backwards so that no
+            // door is skipped when the list shrinks.
             if (listEnemyObj[i].transform.position.z < Singleton.Instance.m_GameMgr.m_Player.transform.position.z - 15)
             {
                 RemoveEnemyObj(listEnemyObj[i]);

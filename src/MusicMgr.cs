@@ -146,6 +146,7 @@ public class MusicMgr : MonoBehaviour
         if (clip == null)
         {
             Debug.Log("<color=#0037FF>Clip</color>" + sound + " Not found");
+            Destroy(go);
             return;
         }
         // soundValue defaults to 1, full volume, independent of the music's 0.7 cap.

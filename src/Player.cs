@@ -35,9 +35,8 @@ public class Player : MonoBehaviour
                     }
      
                     EffectMgr.Instance.ShowEffectLocal("EnemyDestory2",this.gameObject,Vector3.zero,false);
-                    // Only ArmorLevel is checked, so the cover can be hidden while skinArmor is
-                    // still above zero.
-                    if (Singleton.Instance.m_GameDataMgr.ArmorLevel <= 0)
+                    // The cover is hidden once neither the armor level nor the skin's armor is left.
+                    if (Singleton.Instance.m_GameDataMgr.ArmorLevel + skinArmor <= 0)
                     {
                         m_PlayerConver.SetActive(false);
                     }
@@ -198,6 +197,8 @@ public class Player : MonoBehaviour
 
         if (Input.touchCount > 0 && touchIndex != -1)
         {
+            // When the first finger lifts, the finger still down moves to index 0.
+            touchIndex = Mathf.Min(touchIndex, Input.touchCount - 1);
             Vector2 temp = Input.GetTouch(touchIndex).position - touchPos;
             // One world unit of movement per 100 pixels of drag, relative to where the player was
             // when the touch began. A 250 px swipe right moves it 2.5 units.
@@ -225,7 +226,7 @@ public class Player : MonoBehaviour
 
         // Position is applied first and then clipped, so for a frame the transform can sit outside
         // the bounds before ClipPos pulls it back.
-        transform.position = new Vector3(addPos.x, addPos.y, transform.position.z);
+        transform.localPosition = new Vector3(addPos.x, addPos.y, transform.localPosition.z);
         ClipPos();
     }
 
@@ -234,7 +235,7 @@ public class Player : MonoBehaviour
     {
         // The 0.1 dead zone stops jitter. Tilt eases toward +15 or -15 degrees around Z over about
         // rotateTime seconds.
-        if (transform.position.x > addPos.x + 0.1f )
+        if (transform.localPosition.x > addPos.x + 0.1f )
         {
             rotateYTimer = 0;
             rotateZTimer = 0;
@@ -246,7 +247,7 @@ public class Player : MonoBehaviour
             m_Y = Mathf.Lerp(m_Y, 15, rotateXTimer / rotateTime);
             Quaternion q = Quaternion.Euler(0,0,m_Y);
             transform.rotation = q;
-        }else if (transform.position.x < addPos.x-0.1f )
+        }else if (transform.localPosition.x < addPos.x-0.1f )
         {
             rotateXTimer = 0;
             rotateZTimer= 0;

@@ -352,6 +352,7 @@ public class SkinView : ViewBase
         // The price is cast to int before subtracting, which truncates any fraction toward zero.
         Singleton.Instance.m_GameDataMgr.m_Coin -= (int)TableMgr.Instance.GetRoleSkinParam(m_CurRoleSkinId).RoleSkinPrice;
         InitCurSkinData();
+        InitCurBulletSkinData();
     }
     private void OnClickRoleUnLockAds()
     {
@@ -553,6 +554,7 @@ public class SkinView : ViewBase
         // the balance.
         Singleton.Instance.m_GameDataMgr.m_Coin -= TableMgr.Instance.GetBulletSkinParam(m_CurBulletId).Price;
         InitCurBulletSkinData();
+        InitCurSkinData();
     }
     private void OnClickBulletSelectSKin()
     {

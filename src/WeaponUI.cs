@@ -16,6 +16,7 @@ public class WeaponUI : MonoBehaviour
     private float moveLeft;
     private float moveRight;
     private float Timer;
+    private float decelerationRate;
 
     private void Awake()
     {
@@ -25,6 +26,7 @@ public class WeaponUI : MonoBehaviour
     {
         m_WeaponView = weaponView;
         m_ScrollRect = Gutil.FindChirdInParent("Scroll View", transform).GetComponent<ScrollRect>();
+        decelerationRate = m_ScrollRect.decelerationRate;
         m_Grid = Gutil.FindChirdInParent("Grid", transform).GetComponent<GridLayoutGroup>();
         m_GridRect = m_Grid.GetComponent<RectTransform>();
     }
@@ -78,6 +80,8 @@ public class WeaponUI : MonoBehaviour
     public void EndMove()
     {
         isMove = false;
+        // A new drag brings back the inertia that a bound stopped.
+        m_ScrollRect.decelerationRate = decelerationRate;
     }
 
 

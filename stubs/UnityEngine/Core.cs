@@ -10,7 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum Space { World }
+    public enum Space { World, Self }
 
     public class Object
     {
@@ -347,7 +347,7 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += translation;
+            position += relativeTo == Space.Self ? rotation * translation : translation;
         }
 
         public void Rotate(Vector3 eulers)

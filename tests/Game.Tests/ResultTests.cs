@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -182,6 +183,17 @@ public class ResultTests : GameTest
         shown = Run("click btn_Attribute", "show");
         Assert.Contains("lbl_Coin: 1.2K", shown);
         Assert.DoesNotContain("btn_AddCoinAds", shown);
+    }
+
+    [Fact]
+    public void TheCoinBarAdKeepsCoinsGainedDuringItsCountUp()
+    {
+        Pref(PrefsKey.Coin, 1000);
+        TestStore.PayNextPurchase("no_ads");
+        Start("wait 0.1", "click btn_AddCoinAds", "wait 1", "click btn_Setting", "click btn_NoAds", "click btn_Free");
+        Assert.Equal(21000, PlayerPrefs.GetInt("Coin"));
+        Assert.Contains("lbl_Coin: 21.2K", Run("wait 1.1", "show"));
+        Assert.Equal(21200, PlayerPrefs.GetInt("Coin"));
     }
 
     [Fact]

@@ -167,7 +167,9 @@ public class RunTests : GameTest
         Assert.Equal(BulletType.ScatteringLine, Gm.m_BulletControl.m_BulletType);
         Assert.Equal(10000, item.localPosition.x);
         Run("wait 0.2");
-        Assert.Contains(Bullets(), b => System.Math.Abs(b.localEulerAngles.y - 5) < 0.01f);
+        // A volley fans out: its bullets turned +5 and -5 degrees fly apart on x.
+        Assert.Contains(Bullets(), r => System.Math.Abs(r.localEulerAngles.y - 5) < 0.01f && Bullets().Any(l =>
+            System.Math.Abs(l.localEulerAngles.y - 355) < 0.01f && System.Math.Abs(l.localPosition.z - r.localPosition.z) < 0.01f && r.localPosition.x - l.localPosition.x > 0.4f));
         Run("wait 4.4");
         Assert.Equal(BulletType.ScatteringLine, Gm.m_BulletControl.m_BulletType);
         Run("wait 0.3");

@@ -66,6 +66,23 @@ public class SkinTests : GameTest
     }
 
     [Fact]
+    public void AnUnlockForCoinsRedrawsTheOtherPanelsUnlockForTheBalanceLeft()
+    {
+        Pref(PrefsKey.Coin, 700);
+        string shown = Start("click btn_Skin", "click btn_RoleDown", "click btn_BulletDown", "click btn_BulletUnLock", "click btn_RoleUnLock", "show");
+        Assert.Contains("[btn_RoleUnLock] off", shown);
+        Assert.Equal(400, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("RoleSkinUnLock1002"));
+
+        // Frost costs 600: affordable until the role takes 500.
+        Singleton.Instance.m_GameDataMgr.m_Coin = 700;
+        shown = Run("click btn_RoleUp", "click btn_RoleDown", "click btn_BulletDown", "click btn_RoleUnLock", "click btn_BulletUnLock", "show");
+        Assert.Contains("[btn_BulletUnLock] off", shown);
+        Assert.Equal(200, PlayerPrefs.GetInt("Coin"));
+        Assert.Equal(0, PlayerPrefs.GetInt("BulletSkinUnLock3"));
+    }
+
+    [Fact]
     public void EachUnlockSkinAdCountsOneAndAnotherSitesAdNone()
     {
         string shown = Start("click btn_Skin", "click btn_RoleDown", "click btn_RoleDown", "click btn_RoleUnLockAds", "wait 0.1", "show");
