@@ -105,7 +105,7 @@ public class EnemyControl : MonoBehaviour
             m_CurIndex = m_NextIndex;
             // m_NextIndex is rolled from 0 to 99: under 75 gives a block wall (about 75%),
             // otherwise an obstacle. The first spawn uses 0, so it is always a wall.
-            if (m_CurIndex < 75)
+            if (m_CurIndex < GameDefine.EnemyOrObstaclePercent)
             {
                 BuildEnemy();
             }
@@ -130,15 +130,15 @@ public class EnemyControl : MonoBehaviour
 
     private void SetTime()
     {
-        if (m_CurIndex < 75 && m_NextIndex < 75)
+        if (m_CurIndex < GameDefine.EnemyOrObstaclePercent && m_NextIndex < GameDefine.EnemyOrObstaclePercent)
         {
             m_GameMgr.m_EnemyRepeatTime = 3;
         }
-        else if (m_CurIndex < 75 && m_NextIndex >= 75)
+        else if (m_CurIndex < GameDefine.EnemyOrObstaclePercent && m_NextIndex >= GameDefine.EnemyOrObstaclePercent)
         {
             m_GameMgr.m_EnemyRepeatTime = 1.2f;
         }
-        else if (m_CurIndex >= 75 && m_NextIndex >= 75)
+        else if (m_CurIndex >= GameDefine.EnemyOrObstaclePercent && m_NextIndex >= GameDefine.EnemyOrObstaclePercent)
         {
             m_GameMgr.m_EnemyRepeatTime = 1.2f;
         }

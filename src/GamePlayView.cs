@@ -102,7 +102,7 @@ public class GamePlayView :ViewBase
 
         // The Playing ad is requested only when the play count is a multiple of 3 (0, 3, 6, ...)
         // and ads are not turned off.
-        if (Singleton.Instance.m_GameDataMgr.m_GameTimes % 3 == 0 &&
+        if (Singleton.Instance.m_GameDataMgr.m_GameTimes % GameDefine.GamingAdTimes == 0 &&
             !Singleton.Instance.m_GameDataMgr.m_IsNoAds)
         {
             Singleton.Instance.m_GSdk.AdAvailable("Playing", 0);

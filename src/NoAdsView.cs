@@ -24,8 +24,8 @@ public class NoAdsView : ViewBase
         btn_Close.onClick.AddListener(OnClickClose);
 
         lbl_CoinReward = Gutil.FindChirdInParent("lbl_CoinReward", m_NoAdsUI.transform).GetComponent<Text>();
-        // The text shows the same 20000 added on purchase below; change both together.
-        lbl_CoinReward.text = "+" + 20000 + " EVERYDAY";
+        // The text shows the same reward that is added on purchase below.
+        lbl_CoinReward.text = "+" + GameDefine.NoAdsCoinAdd + " EVERYDAY";
 
     }
 
@@ -89,7 +89,7 @@ public class NoAdsView : ViewBase
         Singleton.Instance.m_GameDataMgr.m_IsNoAds = true;
         Singleton.Instance.m_GameDataMgr.SetWeaponUnLock(4);
         Singleton.Instance.m_GameDataMgr.SetRoleSkinUnLock(1011);
-        Singleton.Instance.m_GameDataMgr.m_Coin += 20000;
+        Singleton.Instance.m_GameDataMgr.m_Coin += GameDefine.NoAdsCoinAdd;
         Singleton.Instance.m_GameDataMgr.GetNoAdsReward();
         OnClickClose();
     }

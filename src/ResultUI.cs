@@ -116,7 +116,7 @@ public class ResultUI : MonoBehaviour
 
         // A NoAds offer is shown every 12th game, and not on game 0. It is skipped once ads are
         // already removed.
-        if (Singleton.Instance.m_GameDataMgr.m_GameTimes != 0 && Singleton.Instance.m_GameDataMgr.m_GameTimes % 12 == 0 && !Singleton.Instance.m_GameDataMgr.m_IsNoAds )
+        if (Singleton.Instance.m_GameDataMgr.m_GameTimes != 0 && Singleton.Instance.m_GameDataMgr.m_GameTimes % GameDefine.NoAdsShowRepeaTime == 0 && !Singleton.Instance.m_GameDataMgr.m_IsNoAds )
         {
             Singleton.Instance.m_UIMgr.Show(ViewName.NoAds, new NoAdsView());
         }
@@ -344,7 +344,7 @@ public class ResultUI : MonoBehaviour
         {
             // An interstitial is shown every third game, and not when game count is 0 or ads are
             // removed.
-            if (Singleton.Instance.m_GameDataMgr.m_GameTimes % 3 == 0  && Singleton.Instance.m_GameDataMgr.m_GameTimes != 0 && !Singleton.Instance.m_GameDataMgr.m_IsNoAds)
+            if (Singleton.Instance.m_GameDataMgr.m_GameTimes % GameDefine.GamingAdTimes == 0  && Singleton.Instance.m_GameDataMgr.m_GameTimes != 0 && !Singleton.Instance.m_GameDataMgr.m_IsNoAds)
             {
                
 

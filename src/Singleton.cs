@@ -155,7 +155,7 @@ public class Singleton : MonoBehaviour
 
         }
         if (!m_GameDataMgr.m_IsNoAds) {
-			InvokeRepeating ("InitBaner", 1.0f, 20.0f);
+			InvokeRepeating ("InitBaner", 1.0f, GameDefine.BlannerRepeatTime);
 		}
         if (!m_GameDataMgr.m_IsNoAds && !m_GameDataMgr.m_IsNoAdsGuide)
         {
@@ -164,7 +164,7 @@ public class Singleton : MonoBehaviour
         }
         if (m_GameDataMgr.m_IsNoAds && !m_GameDataMgr.IsGetNoAdsReward())
         {
-            m_GameDataMgr.m_Coin = m_GameDataMgr.m_Coin + 20000;
+            m_GameDataMgr.m_Coin = m_GameDataMgr.m_Coin + GameDefine.NoAdsCoinAdd;
             m_GameDataMgr.GetNoAdsReward();
         }
     }
