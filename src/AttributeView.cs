@@ -402,9 +402,9 @@ public class AttributeView : ViewBase
     /// </summary>
     private void AdMoiveEndCallBack(int id, object param)
     {
-        var data = (string)param;
-        AdsitData texture = JsonUtility.FromJson<AdsitData>(data);
-       if(texture!=null && texture.adSite =="Revive")
+        var json = (string)param;
+        AdsitData data = JsonUtility.FromJson<AdsitData>(json);
+       if(data!=null && data.adSite =="Revive")
         {
                 Singleton.Instance.m_GameDataMgr.ArmorLevel +=1;
                 // Same pip rule as the other stats: the new level fills pip level-1.
@@ -415,9 +415,9 @@ public class AttributeView : ViewBase
     }
     private void AdRequestCallBack(int id, object param)
     {
-        var data = (string)param;
-        AdsitData texture = JsonUtility.FromJson<AdsitData>(data);
-        if (texture != null && texture.adSite == "Revive" && texture.adReqTime == AddShieldTimeCount)
+        var json = (string)param;
+        AdsitData data = JsonUtility.FromJson<AdsitData>(json);
+        if (data != null && data.adSite == "Revive" && data.adReqTime == AddShieldTimeCount)
         {
             Singleton.Instance.m_GSdk.DisplayAd("Revive", AddShieldTimeCount);
         }

@@ -96,9 +96,9 @@ public class CoinBarUI : MonoBehaviour
 
     private void SdkCallback(int id, object param)
     {
-        var data = (string)param;
-        AdsitData texture = JsonUtility.FromJson<AdsitData>(data);
-        if (texture != null && texture.adSite == "EarnEnergy")
+        var json = (string)param;
+        AdsitData data = JsonUtility.FromJson<AdsitData>(json);
+        if (data != null && data.adSite == "EarnEnergy")
         {
             // m_Coin is not changed here. Update counts the label up and adds the reward at the
             // end, keeping any coin change made in the meantime.
@@ -124,9 +124,9 @@ public class CoinBarUI : MonoBehaviour
 
     private void AdRequestCallBack(int id, object param)
     {
-        var data = (string)param;
-        AdsitData texture = JsonUtility.FromJson<AdsitData>(data);
-        if (texture != null && texture.adSite == "EarnEnergy" && texture.adReqTime == coinAdsTimeCount)
+        var json = (string)param;
+        AdsitData data = JsonUtility.FromJson<AdsitData>(json);
+        if (data != null && data.adSite == "EarnEnergy" && data.adReqTime == coinAdsTimeCount)
         {
             Singleton.Instance.m_GSdk.DisplayAd("EarnEnergy", coinAdsTimeCount);
         }

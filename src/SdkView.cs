@@ -17,15 +17,15 @@ public class SdkView : ViewBase
     public override void Init()
     {
         m_SdkView = Gutil.InstanceGameObject("UI/SdkTest", Singleton.Instance.m_UIMgr.GetCanvas().gameObject);
-        btn_GetAd = (Gutil.FindChirdInParent("btn_GetAds", m_SdkView.transform).GetComponent<Button>());
+        btn_GetAd = Gutil.FindChirdInParent("btn_GetAds", m_SdkView.transform).GetComponent<Button>();
         btn_GetAd.onClick.AddListener(OnClickGetAd);
-        btn_GetAdsbyJo = (Gutil.FindChirdInParent("btn_GetAdsbyJo", m_SdkView.transform).GetComponent<Button>());
+        btn_GetAdsbyJo = Gutil.FindChirdInParent("btn_GetAdsbyJo", m_SdkView.transform).GetComponent<Button>();
         btn_GetAdsbyJo.onClick.AddListener(OnClickGetAdByJo);
-        btn_ShowAd = (Gutil.FindChirdInParent("btn_ShowAd", m_SdkView.transform).GetComponent<Button>());
+        btn_ShowAd = Gutil.FindChirdInParent("btn_ShowAd", m_SdkView.transform).GetComponent<Button>();
         btn_ShowAd.onClick.AddListener(OnClickShowAd);
-        btn_IsHaveAds = (Gutil.FindChirdInParent("btn_IsHaveAds", m_SdkView.transform).GetComponent<Button>());
+        btn_IsHaveAds = Gutil.FindChirdInParent("btn_IsHaveAds", m_SdkView.transform).GetComponent<Button>();
         btn_IsHaveAds.onClick.AddListener(OnClickIsHaveAds);
-        btn_Close = (Gutil.FindChirdInParent("btn_Close", m_SdkView.transform).GetComponent<Button>());
+        btn_Close = Gutil.FindChirdInParent("btn_Close", m_SdkView.transform).GetComponent<Button>();
         btn_Close.onClick.AddListener(OnClickClose);
         lbl_Param = Gutil.FindChirdInParent("lbl_Ads", m_SdkView.transform).GetComponent<Text>();
         // This subscription is removed only in OnClickClose, not in Exit.
@@ -61,7 +61,6 @@ public class SdkView : ViewBase
     /// </summary>
     public void SdkCallBack(int id, object param)
     {
-        string aa = (string)param;
-        lbl_Param.text = (aa).ToString();
+        lbl_Param.text = (string)param;
     }
 }

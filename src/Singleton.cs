@@ -178,8 +178,8 @@ public class Singleton : MonoBehaviour
     /// time match the latest request for that site, so replies to earlier requests are dropped.
     /// </summary>
     void AdRequestCallBack(int id, object param) {
-        string aa = (string)param;
-        AdsitData ad = JsonUtility.FromJson<AdsitData>(aa);
+        string json = (string)param;
+        AdsitData ad = JsonUtility.FromJson<AdsitData>(json);
         if (ad.adSite == Adsit.Launch && ad.adReqTime == launchTimeCount
             && instance.m_GSdk.AdAvailable(Adsit.Launch, launchTimeCount))
         {

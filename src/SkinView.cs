@@ -122,18 +122,18 @@ public class SkinView : ViewBase
 
         // Drag and EndDrag on the preview image switch camera rotation on and off, so the model
         // turns only while the player drags it.
-        EventTrigger packageImageER = tex_RoleRender.gameObject.AddComponent<EventTrigger>();
-        EventTrigger.Entry down = new EventTrigger.Entry();
-        down.eventID = EventTriggerType.Drag;
-        down.callback = new EventTrigger.TriggerEvent();
-        down.callback.AddListener(OnRoleDrag);
-        packageImageER.triggers.Add(down);
+        EventTrigger roleTrigger = tex_RoleRender.gameObject.AddComponent<EventTrigger>();
+        EventTrigger.Entry roleDragEntry = new EventTrigger.Entry();
+        roleDragEntry.eventID = EventTriggerType.Drag;
+        roleDragEntry.callback = new EventTrigger.TriggerEvent();
+        roleDragEntry.callback.AddListener(OnRoleDrag);
+        roleTrigger.triggers.Add(roleDragEntry);
 
-        EventTrigger.Entry up = new EventTrigger.Entry();
-        up.eventID = EventTriggerType.EndDrag;
-        up.callback = new EventTrigger.TriggerEvent();
-        up.callback.AddListener(OnRoleDragEnd);
-        packageImageER.triggers.Add(up);
+        EventTrigger.Entry roleDragEndEntry = new EventTrigger.Entry();
+        roleDragEndEntry.eventID = EventTriggerType.EndDrag;
+        roleDragEndEntry.callback = new EventTrigger.TriggerEvent();
+        roleDragEndEntry.callback.AddListener(OnRoleDragEnd);
+        roleTrigger.triggers.Add(roleDragEndEntry);
 
         this.btn_BulletUnLock = Gutil.FindChirdInParent("btn_BulletUnLock", m_SkinUI.transform).GetComponent<Button>();
         btn_BulletUnLock.onClick.AddListener(OnClickBulletUnLock);
@@ -150,18 +150,18 @@ public class SkinView : ViewBase
         this.lbl_BulletSkinName = Gutil.FindChirdInParent("lbl_BulletSkinName", m_SkinUI.transform).GetComponent<Text>();
 
         // Same drag toggle for the bullet preview.
-        EventTrigger packageBullet = tex_BulletRender.gameObject.AddComponent<EventTrigger>();
-        EventTrigger.Entry downBullet = new EventTrigger.Entry();
-        downBullet.eventID = EventTriggerType.Drag;
-        downBullet.callback = new EventTrigger.TriggerEvent();
-        downBullet.callback.AddListener(OnBulletDrag);
-        packageBullet.triggers.Add(downBullet);
+        EventTrigger bulletTrigger = tex_BulletRender.gameObject.AddComponent<EventTrigger>();
+        EventTrigger.Entry bulletDragEntry = new EventTrigger.Entry();
+        bulletDragEntry.eventID = EventTriggerType.Drag;
+        bulletDragEntry.callback = new EventTrigger.TriggerEvent();
+        bulletDragEntry.callback.AddListener(OnBulletDrag);
+        bulletTrigger.triggers.Add(bulletDragEntry);
 
-        EventTrigger.Entry upBullet = new EventTrigger.Entry();
-        upBullet.eventID = EventTriggerType.EndDrag;
-        upBullet.callback = new EventTrigger.TriggerEvent();
-        upBullet.callback.AddListener(OnBulletDragEnd);
-        packageBullet.triggers.Add(upBullet);
+        EventTrigger.Entry bulletDragEndEntry = new EventTrigger.Entry();
+        bulletDragEndEntry.eventID = EventTriggerType.EndDrag;
+        bulletDragEndEntry.callback = new EventTrigger.TriggerEvent();
+        bulletDragEndEntry.callback.AddListener(OnBulletDragEnd);
+        bulletTrigger.triggers.Add(bulletDragEndEntry);
 
         InitData();
 
@@ -370,8 +370,8 @@ public class SkinView : ViewBase
     private long unLockSkinTimeCount = -1;
     private void AdMoiveEndCallBack(int id,object param)
     {
-        string param1 = (string)param;
-        AdsitData adsitData = JsonUtility.FromJson<AdsitData>(param1);
+        string json = (string)param;
+        AdsitData adsitData = JsonUtility.FromJson<AdsitData>(json);
         if(adsitData != null && adsitData.adSite == "UnlockSkin")
         {
             // Counts one watched ad against the skin in view when the movie ends. The refresh
@@ -386,8 +386,8 @@ public class SkinView : ViewBase
     }
     private void AdRequestCallBack(int id,object param)
     {
-        string param1 = (string)param;
-        AdsitData adsitData = JsonUtility.FromJson<AdsitData>(param1);
+        string json = (string)param;
+        AdsitData adsitData = JsonUtility.FromJson<AdsitData>(json);
         // Only the reply stamped with this click's time shows the ad. A late reply for an earlier
         // click, or for another ad site, is ignored.
         if(adsitData != null && adsitData.adSite == "UnlockSkin" && adsitData.adReqTime == unLockSkinTimeCount)
