@@ -12,53 +12,53 @@ public class LoginView : ViewBase
     {
         // The LoginUI component is added here because SetTutorail is called on it later; every
         // lookup below searches under this instance, so it must come first.
-        m_LoginView = Gutil.InstanceGameObject("UI/LoginUI", Singleton.Instance.m_UIMgr.GetCanvas().gameObject).AddComponent<LoginUI>();
+        m_LoginUI = Gutil.InstanceGameObject("UI/LoginUI", Singleton.Instance.m_UIMgr.GetCanvas().gameObject).AddComponent<LoginUI>();
 
-        btn_Setting = Gutil.FindChirdInParent("btn_Setting", m_LoginView.transform).GetComponent<Button>();
+        btn_Setting = Gutil.FindChirdInParent("btn_Setting", m_LoginUI.transform).GetComponent<Button>();
         btn_Setting.onClick.AddListener(OnClickSetting);
-        m_Setting = Gutil.FindChirdInParent("Setting", m_LoginView.transform);
+        m_Setting = Gutil.FindChirdInParent("Setting", m_LoginUI.transform);
 
-        btn_Music = Gutil.FindChirdInParent("btn_Music", m_LoginView.transform).GetComponent<Button>();
+        btn_Music = Gutil.FindChirdInParent("btn_Music", m_LoginUI.transform).GetComponent<Button>();
         btn_Music.onClick.AddListener(OnClickMusic);
 
-        btn_Sound = Gutil.FindChirdInParent("btn_Sound", m_LoginView.transform).GetComponent<Button>();
+        btn_Sound = Gutil.FindChirdInParent("btn_Sound", m_LoginUI.transform).GetComponent<Button>();
         btn_Sound.onClick.AddListener(OnClickSound);
 
-        btn_MobleShake = Gutil.FindChirdInParent("btn_MobleShake", m_LoginView.transform).GetComponent<Button>();
+        btn_MobleShake = Gutil.FindChirdInParent("btn_MobleShake", m_LoginUI.transform).GetComponent<Button>();
         btn_MobleShake.onClick.AddListener(OnClickMobleShake);
 
-        btn_AutoShoot = Gutil.FindChirdInParent("btn_AutoShoot", m_LoginView.transform).GetComponent<Button>();
+        btn_AutoShoot = Gutil.FindChirdInParent("btn_AutoShoot", m_LoginUI.transform).GetComponent<Button>();
         btn_AutoShoot.onClick.AddListener(OnClickAutoShoot);
 
-        btn_NoAds = Gutil.FindChirdInParent("btn_NoAds", m_LoginView.transform).GetComponent<Button>();
+        btn_NoAds = Gutil.FindChirdInParent("btn_NoAds", m_LoginUI.transform).GetComponent<Button>();
         btn_NoAds.onClick.AddListener(OnClickNoAds);
 
-        btn_Gdpr = Gutil.FindChirdInParent("btn_Gdpr", m_LoginView.transform).GetComponent<Button>();
+        btn_Gdpr = Gutil.FindChirdInParent("btn_Gdpr", m_LoginUI.transform).GetComponent<Button>();
         btn_Gdpr.onClick.AddListener(OnClickGdpr);
 
 
-        btn_Start = Gutil.FindChirdInParent("btn_Start", m_LoginView.transform).GetComponent<Button>();
+        btn_Start = Gutil.FindChirdInParent("btn_Start", m_LoginUI.transform).GetComponent<Button>();
         btn_Start.onClick.AddListener(OnClickStart);
 
-        btn_Attribute= Gutil.FindChirdInParent("btn_Attribute", m_LoginView.transform).GetComponent<Button>();
+        btn_Attribute= Gutil.FindChirdInParent("btn_Attribute", m_LoginUI.transform).GetComponent<Button>();
         btn_Attribute.onClick.AddListener(OnClickAttribute);
 
-        btn_Skin = Gutil.FindChirdInParent("btn_Skin", m_LoginView.transform).GetComponent<Button>();
+        btn_Skin = Gutil.FindChirdInParent("btn_Skin", m_LoginUI.transform).GetComponent<Button>();
         btn_Skin.onClick.AddListener(OnClickSkin);
-        tex_Skin = Gutil.FindChirdInParent("tex_Skin", m_LoginView.transform).GetComponent<RawImage>();
+        tex_Skin = Gutil.FindChirdInParent("tex_Skin", m_LoginUI.transform).GetComponent<RawImage>();
 
-        btn_Weapon = Gutil.FindChirdInParent("btn_Weapon", m_LoginView.transform).GetComponent<Button>();
+        btn_Weapon = Gutil.FindChirdInParent("btn_Weapon", m_LoginUI.transform).GetComponent<Button>();
         btn_Weapon.onClick.AddListener(OnClickWeapon);
-        tex_Weapon = Gutil.FindChirdInParent("tex_Weapon", m_LoginView.transform).GetComponent<RawImage>();
+        tex_Weapon = Gutil.FindChirdInParent("tex_Weapon", m_LoginUI.transform).GetComponent<RawImage>();
 
-        btn_HighScore = Gutil.FindChirdInParent("btn_HighScore", m_LoginView.transform).GetComponent<Button>();
+        btn_HighScore = Gutil.FindChirdInParent("btn_HighScore", m_LoginUI.transform).GetComponent<Button>();
         btn_HighScore.onClick.AddListener(OnClickHighScore);
 
-        SkinNotice = Gutil.FindChirdInParent("SkinNotice", m_LoginView.transform).GetComponent<Image>();
-        AttributeNotice = Gutil.FindChirdInParent("AttributeNotice", m_LoginView.transform).GetComponent<Image>();
-        WeaponNotice = Gutil.FindChirdInParent("WeaponNotice", m_LoginView.transform).GetComponent<Image>();
+        SkinNotice = Gutil.FindChirdInParent("SkinNotice", m_LoginUI.transform).GetComponent<Image>();
+        AttributeNotice = Gutil.FindChirdInParent("AttributeNotice", m_LoginUI.transform).GetComponent<Image>();
+        WeaponNotice = Gutil.FindChirdInParent("WeaponNotice", m_LoginUI.transform).GetComponent<Image>();
 
-        Gutil.CreateCoinBarUI(m_LoginView.gameObject, true);
+        Gutil.CreateCoinBarUI(m_LoginUI.gameObject, true);
 
         // These run after every field above is assigned because they read tex_Skin, tex_Weapon,
         // the notice images and the settings buttons.
@@ -78,7 +78,7 @@ public class LoginView : ViewBase
     {
         // Render slot 0 is for the skin preview; the weapon preview uses slot 1, so the two
         // previews need different indices.
-        GameObject cameraRenderObj = Gutil.CreateCamerRender(m_LoginView.gameObject, 0);
+        GameObject cameraRenderObj = Gutil.CreateCamerRender(m_LoginUI.gameObject, 0);
         CameraRenderTex cameraRenderTex = cameraRenderObj.GetComponent<CameraRenderTex>();
 
         RoleSkin.Param roleSkinParam = TableMgr.Instance.GetRoleSkinParam(Singleton.Instance.m_GameDataMgr.m_RoleSkinId);
@@ -128,7 +128,7 @@ public class LoginView : ViewBase
     }
     private void InitWeapon()
     {
-        GameObject cameraRenderObj = Gutil.CreateCamerRender(m_LoginView.gameObject, 1);
+        GameObject cameraRenderObj = Gutil.CreateCamerRender(m_LoginUI.gameObject, 1);
         CameraRenderTex cameraRenderTex = cameraRenderObj.GetComponent<CameraRenderTex>();
 
         WeaponItem.Param WeaponParam = TableMgr.Instance.GetWeaponItemParam(Singleton.Instance.m_GameDataMgr.m_WeaponId);
@@ -270,7 +270,7 @@ public class LoginView : ViewBase
             BulletSpeedLevelUp.Param bulletSpeedLevelParam = TableMgr.Instance.GetBulletSpeedLevelUpParam(2);
             if (Singleton.Instance.m_GameDataMgr.m_Coin >= bulletSpeedLevelParam.Cost)
             {
-                m_LoginView.SetTutorail();
+                m_LoginUI.SetTutorail();
             }
 
         }
@@ -278,7 +278,7 @@ public class LoginView : ViewBase
 
     public override void Exit()
     {
-        GameObject.Destroy(m_LoginView.gameObject);
+        GameObject.Destroy(m_LoginUI.gameObject);
     }
 
     #region Setting
@@ -486,7 +486,7 @@ public class LoginView : ViewBase
             btn_NoAds.gameObject.SetActive(false);
         }
     }
-    private LoginUI m_LoginView;
+    private LoginUI m_LoginUI;
     private Button btn_Setting;
     private GameObject m_Setting;
 
