@@ -12,6 +12,6 @@ public class ItemBigBomb : ItemBase
 
     public override void Remove()
     {
-        Singleton.Instance.m_GameMgr.m_ItemControl.RemoveEnemy(this);
+        Singleton.Instance.m_GameMgr.m_ItemControl.RemoveItem(this);
     }
 }

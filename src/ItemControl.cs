@@ -191,7 +191,7 @@ public class ItemControl : MonoBehaviour
         return itemBase;
     }
 
-    public void RemoveEnemy(ItemBase item)
+    public void RemoveItem(ItemBase item)
     {
         // The lookup uses the table Id type, so it finds the list only when the Id matches the
         // type used when the item was built.

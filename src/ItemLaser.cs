@@ -18,6 +18,6 @@ public class ItemLaser : ItemBase
 
     public override void Remove()
     {
-        Singleton.Instance.m_GameMgr.m_ItemControl.RemoveEnemy(this);
+        Singleton.Instance.m_GameMgr.m_ItemControl.RemoveItem(this);
     }
 }
