@@ -71,6 +71,6 @@ public class Bullet : MonoBehaviour
         skinPath = path;
         // Old skin children are cleared first so only one skin sits under Skin.
         Gutil.ClearList(m_SkinPos);
-        GameObject skin = Gutil.InstanceGameObject("Bullet/BulletSkin/" + path, m_SkinPos.gameObject);
+        Gutil.InstanceGameObject("Bullet/BulletSkin/" + path, m_SkinPos.gameObject);
     }
 }

@@ -90,7 +90,7 @@ public class Gutil : MonoBehaviour
         // Each render rig is placed far off at x = 10000 + 2000 per index so that rigs do not see
         // each other. Index 1 sits at x = 12000.
         obj.transform.localPosition = new Vector3(10000 + offsetIndex * 2000, 0, 0);
-        CameraRenderTex render = obj.AddComponent<CameraRenderTex>();
+        obj.AddComponent<CameraRenderTex>();
 
         return obj;
     }

@@ -339,7 +339,7 @@ public class Player : MonoBehaviour
     {
         Gutil.ClearList(m_SkinPos);
         RoleSkin.Param roleSkinParam = TableMgr.Instance.GetRoleSkinParam(Singleton.Instance.m_GameDataMgr.m_RoleSkinId);
-        GameObject obj = Gutil.InstanceGameObject("Player/PlayerSkin/" + roleSkinParam.RolePath, m_SkinPos.gameObject);
+        Gutil.InstanceGameObject("Player/PlayerSkin/" + roleSkinParam.RolePath, m_SkinPos.gameObject);
     }
     
     private int armorLife;
