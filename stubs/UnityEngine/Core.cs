@@ -1040,11 +1040,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms.Impl
-{
-    // GUtil imports this namespace and uses nothing from it.
-    internal static class Unused
-    {
-    }
-}
